@@ -1,0 +1,26 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace TalsaVan.Mobile.App.Services.Pelvelix.Usuario;
+
+/// <summary>
+/// Carries the first question of the identity questionnaire, packed into the next screen's
+/// ConsultaVid.
+/// </summary>
+[ExcludeFromCodeCoverage]
+public class RespuestaGenerarCuestionarioDto : RespuestaBaseDto
+{
+    /// <summary>
+    /// Pregunta.
+    /// </summary>
+    public string Pregunta { get; set; }
+
+    /// <summary>
+    /// Id de la consulta.
+    /// </summary>
+    public string IdConsultaVid { get; set; }
+
+    /// <summary>
+    /// Tiempo en timeout en segundos.
+    /// </summary>
+    public int TimeOutPregunta { get; set; }
+}

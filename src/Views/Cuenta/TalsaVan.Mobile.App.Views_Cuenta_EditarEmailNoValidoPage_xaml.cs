@@ -1,0 +1,15 @@
+namespace TalsaVan.Mobile.App.Views.Cuenta {
+    
+    
+    public partial class EditarEmailNoValidoPage : MasterContentPage {
+        
+        /// <summary>
+        /// Compiled bindings in the XAML (x:DataType) expect this view model type as
+        /// BindingContext.
+        /// </summary>
+        public EditarEmailNoValidoPage(TalsaVan.Mobile.App.ViewModels.Cuenta.EditarEmailNoValidoViewModel vm) {
+            this.InitializeComponent();
+            this.BindingContext = vm;
+        }
+    }
+}
