@@ -2,9 +2,6 @@ using Microsoft.Maui.Storage;
 using TalsaVan.Mobile.App.Services;
 using TalsaVan.Mobile.App.Models;
 using System.Net.Http;
-using TalsaVan.Mobile.App.Views.Tabs;
-using TalsaVan.Mobile.App.Views.Modals;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Maui;
 
 namespace TalsaVan.Mobile.App

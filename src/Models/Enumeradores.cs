@@ -7,10 +7,10 @@ namespace TalsaVan.Mobile.App.Models
         Archivos = 3
     }
 
-    public enum RecuperoClaveMetodo
+    public enum TipoDocumentoEnum
     {
-        Email = 1,
-        Celular = 2
+        Dni = 1,
+        Cuit = 2
     }
 
     public enum FlujoNavegacion

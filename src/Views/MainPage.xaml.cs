@@ -1,9 +1,6 @@
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using TalsaVan.Mobile.App.Utils;
-using TalsaVan.Mobile.App.Utils.Mensajes;
 using TalsaVan.Mobile.App.ViewModels;
 
 namespace TalsaVan.Mobile.App.Views;

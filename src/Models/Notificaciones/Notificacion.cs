@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using TalsaVan.Mobile.App.Resources.Languages;
 using TalsaVan.Mobile.App.Services.Pelvelix.Notificaciones;
 using System;
 using System.Globalization;

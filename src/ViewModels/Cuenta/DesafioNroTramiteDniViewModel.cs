@@ -8,7 +8,7 @@ using TalsaVan.Mobile.App.Models.Cuenta;
 using TalsaVan.Mobile.App.Services.Pelvelix.AltaDesafio;
 using TalsaVan.Mobile.App.Utils.Exceptions;
 using TalsaVan.Mobile.App.Utils.Helpers;
-using TalsaVan.Mobile.App.Utils.Validaciones;
+using TalsaVan.Mobile.App.Views;
 using TalsaVan.Mobile.App.Views.Cuenta;
 
 namespace TalsaVan.Mobile.App.ViewModels.Cuenta

@@ -7,7 +7,6 @@ using TalsaVan.Mobile.App.Models;
 using TalsaVan.Mobile.App.Models.Cuenta;
 using TalsaVan.Mobile.App.Services.Pelvelix.Usuario;
 using TalsaVan.Mobile.App.Utils.Helpers;
-using TalsaVan.Mobile.App.Utils.Logger;
 
 namespace TalsaVan.Mobile.App.ViewModels.Perfil
 {

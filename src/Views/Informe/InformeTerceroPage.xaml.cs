@@ -1,3 +1,4 @@
+using TalsaVan.Mobile.App.Utils;
 using TalsaVan.Mobile.App.ViewModels.Informe;
 
 namespace TalsaVan.Mobile.App.Views.Informe;

@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using TalsaVan.Mobile.App.Services.Pelvelix.AltaDesafio;
 
 namespace TalsaVan.Mobile.App.Services.Pelvelix.Usuario;
 
@@ -12,7 +13,7 @@ public class RespuestaGenerarCuestionarioDto : RespuestaBaseDto
     /// <summary>
     /// Pregunta.
     /// </summary>
-    public string Pregunta { get; set; }
+    public PreguntaDto Pregunta { get; set; }
 
     /// <summary>
     /// Id de la consulta.

@@ -1,4 +1,3 @@
-using TalsaVan.Mobile.App.Functions;
 using TalsaVan.Mobile.App.ViewModels.Perfil.MiCuenta;
 
 namespace TalsaVan.Mobile.App.Views.Perfil.MiCuenta;
