@@ -7,7 +7,7 @@
 //   (default "0123456789abcdef");
 // - TALSAVAN_DATOS: the phone's data folder, which Context.GetExternalFilesDir(null) gives and creates
 //   (default the folder "talsavan-telefono" under the temp folder).
-// Context.StartActivity(intent) is the phone opening a file: it prints the file's path and MIME type.
+// Context.StartActivity(intent) is the phone opening a file: it tells (Abierto) the file's path and MIME type.
 
 namespace Android.App
 {
@@ -40,11 +40,14 @@ namespace Android.Content
             return new Java.IO.File(carpeta);
         }
 
+        /// <summary>Where opening a file is told: printed, unless the phone (stubs/Telefono) lists it with what it opens and shares.</summary>
+        public static Action<string> Abierto { get; set; } = texto => Console.WriteLine($"[teléfono] {texto}");
+
         public void StartActivity(Intent intent)
         {
             // A chooser shows its title and opens the intent it wraps.
             var abre = intent.Destino ?? intent;
-            Console.WriteLine($"[teléfono] {intent.Titulo ?? "Abrir"}: se abre {abre.Data?.Archivo} ({abre.Type})");
+            Abierto($"{intent.Titulo ?? "Abrir"}: se abre {abre.Data?.Archivo} ({abre.Type})");
         }
     }
 

@@ -68,7 +68,7 @@ public static class Dispositivo
     /// <summary>Open alerts, oldest first; the first one is on the glass.</summary>
     public static List<Alerta> Alertas { get; } = [];
 
-    /// <summary>What the phone opened or shared (Launcher, Share), in order.</summary>
+    /// <summary>What the phone opened or shared (Launcher, Share, a file that the app opens), in order.</summary>
     public static List<string> Avisos { get; } = [];
 
     /// <summary>Exceptions that reached the UI thread unhandled (a real phone would close the app).</summary>
@@ -113,7 +113,10 @@ public static class Dispositivo
             var selector = new Selector();
             Fijar(typeof(MediaPicker), "SetDefault", selector);
             Fijar(typeof(FilePicker), "SetDefault", selector);
+            Android.Content.Context.Abierto = Avisar;
             DependencyService.RegisterSingleton<IFontNamedSizeService>(new TamanosFuente());
+            // A start is a new process on a phone: the app's static session starts afresh (what it keeps is in Preferences).
+            App.Sesion = new TalsaVan.Mobile.App.Models.Sesion();
 
             var mauiApp = MauiProgram.CreateMauiApp();
             var app = mauiApp.Services.GetRequiredService<IApplication>();
@@ -292,7 +295,9 @@ public static class Dispositivo
             if (evento.Key == "System.Net.Http.HttpRequestOut.Start")
                 Interlocked.Increment(ref http);
             else if (evento.Key == "System.Net.Http.HttpRequestOut.Stop")
-                Interlocked.Decrement(ref http);
+                // HttpClient still reads the body after Stop, before the app's await resumes: the request counts a
+                // moment longer, so that a settled UI is not seen in that gap.
+                Task.Delay(200).ContinueWith(_ => Interlocked.Decrement(ref http));
         }
 
         public void OnCompleted() { }
@@ -342,7 +347,13 @@ public static class Dispositivo
 
         public bool DispatchDelayed(TimeSpan demora, Action accion)
         {
-            Task.Delay(demora).ContinueWith(_ => Dispatch(accion));
+            // Work that is due counts as queued while it waits (MAUI delays some of a navigation's work).
+            Interlocked.Increment(ref pendientes);
+            Task.Delay(demora).ContinueWith(_ =>
+            {
+                Dispatch(accion);
+                Interlocked.Decrement(ref pendientes);
+            });
             return true;
         }
 

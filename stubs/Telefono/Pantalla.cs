@@ -17,7 +17,7 @@ namespace Telefono;
 public class Pantalla
 {
     public const string Ayuda =
-        "Comandos: tocar N · escribir N texto · elegir N opción · tab N · volver · camara archivo.pgm · archivo ruta · sin-red · con-red · pantalla · salir";
+        "Comandos: tocar N · escribir N texto · elegir N opción · tab N · volver · bajar · camara archivo.pgm · archivo ruta · sin-red · con-red · pantalla · salir";
 
     static readonly MethodInfo sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.NonPublic | BindingFlags.Instance);
     static readonly ConditionalWeakTable<Element, Dictionary<object, View>> materializados = [];
@@ -111,6 +111,13 @@ public class Pantalla
                     return null;
                 case "volver":
                     return Atras();
+                case "bajar":
+                    // A swipe to the end of the page's list: the list scrolls until its last item is visible.
+                    if (Buscar<ItemsView>(Dispositivo.PaginaActual) is not { } desplazable)
+                        return "No hay ninguna lista en esta página.";
+                    var ultimo = (desplazable.ItemsSource?.Cast<object>().Count() ?? 0) - 1;
+                    desplazable.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = ultimo, CenterItemIndex = ultimo });
+                    return null;
                 case "camara":
                     if (Buscar<CameraBarcodeReaderView>(Dispositivo.PaginaActual) is not { } camara)
                         return "La cámara no está abierta en esta página.";
@@ -271,7 +278,11 @@ public class Pantalla
             soloControles = true;
         }
         foreach (var hijo in Hijos(e))
-            Recorrer(hijo, soloControles);
+        {
+            // A page's title view is also its child; Dibujar has printed it already, at the top.
+            if (e is not Page || hijo != Shell.GetTitleView(e))
+                Recorrer(hijo, soloControles);
+        }
     }
 
     void Etiqueta(Label label, bool soloControles)
@@ -327,11 +338,11 @@ public class Pantalla
     void Lista(Element lista, System.Collections.IEnumerable origen, DataTemplate plantilla, bool soloControles)
     {
         if (lista is StructuredItemsView { Header: { } cabecera })
-            Contenido(cabecera, soloControles);
+            Contenido(lista, cabecera, soloControles);
 
         var items = origen?.Cast<object>().ToList() ?? [];
         if (items.Count == 0 && lista is ItemsView { EmptyView: { } vacio })
-            Contenido(vacio, soloControles);
+            Contenido(lista, vacio, soloControles);
 
         var vistas = materializados.GetOrCreateValue(lista);
         foreach (var item in items)
@@ -360,13 +371,19 @@ public class Pantalla
         }
 
         if (lista is StructuredItemsView { Footer: { } pie })
-            Contenido(pie, soloControles);
+            Contenido(lista, pie, soloControles);
     }
 
-    void Contenido(object contenido, bool soloControles)
+    void Contenido(Element lista, object contenido, bool soloControles)
     {
         if (contenido is Element elemento)
+        {
+            // As the platform's list does, a view given as header, footer or empty view joins the list, so it takes the
+            // list's BindingContext.
+            if (elemento.Parent == null)
+                lista.AddLogicalChild(elemento);
             Recorrer(elemento, soloControles);
+        }
         else if (!soloControles)
             Linea(contenido.ToString());
     }
@@ -398,6 +415,8 @@ public class Pantalla
             return "";
         var propio = e switch
         {
+            // Bold text shows as *text* (for example, an unread item).
+            Label l when l.FontAttributes.HasFlag(FontAttributes.Bold) && !string.IsNullOrWhiteSpace(l.FormattedText?.ToString() ?? l.Text) => $"*{Plano(l.FormattedText?.ToString() ?? l.Text)}*",
             Label l => Plano(l.FormattedText?.ToString() ?? l.Text),
             Image { Source: FileImageSource archivo } => $"‹{Path.GetFileNameWithoutExtension(archivo.File)}›",
             Button b => b.Text,

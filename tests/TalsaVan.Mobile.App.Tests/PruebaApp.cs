@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Maui.Controls.Handlers.Compatibility;
 using Microsoft.Extensions.DependencyInjection;
 using Pelvelix;
 using Telefono;
@@ -72,6 +73,33 @@ public abstract class PruebaApp : IAsyncLifetime
     protected static void Responder(bool aceptar = false)
     {
         Dispositivo.Responder(aceptar);
+        Calma();
+    }
+
+    /// <summary>Logs in as a user does, from the first page to the Perfil tab.</summary>
+    protected static void IniciarSesion(string documento, string clave)
+    {
+        Tocar(Vm<ViewModels.MainViewModel>().ContinuarCommand);
+        var login = Vm<ViewModels.Cuenta.LoginViewModel>();
+        Escribir(() => login.Documento = documento);
+        Tocar(login.LoginCommand);
+        var loginClave = Vm<ViewModels.Cuenta.LoginClaveViewModel>();
+        Escribir(() => loginClave.Clave = clave);
+        Tocar(loginClave.IniciarSesionCommand);
+        En<Views.Perfil.PerfilPage>();
+    }
+
+    /// <summary>A tap on a tab of the tab bar (from 0).</summary>
+    protected static void TocarTab(int tab)
+    {
+        Dispositivo.EnUI(() => ((ShellRenderer)Shell.Current.Handler).BottomView.Tocar(tab));
+        Calma();
+    }
+
+    /// <summary>The phone's back button.</summary>
+    protected static void Volver()
+    {
+        Dispositivo.EnUI(() => ((IWindow)Dispositivo.Ventana).BackButtonClicked());
         Calma();
     }
 

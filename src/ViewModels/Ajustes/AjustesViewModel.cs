@@ -9,7 +9,7 @@ using TalsaVan.Mobile.App.Views.Perfil;
 
 namespace TalsaVan.Mobile.App.ViewModels.Ajustes
 {
-    [QueryProperty(nameof(RecibeNotificaciones), nameof(RecibeNotificaciones))]
+    [QueryProperty(nameof(RecibeNotificacionesServidor), nameof(RecibeNotificaciones))]
     public partial class AjustesViewModel : BaseViewModel
     {
         private readonly AjusteService ajusteService;
@@ -29,10 +29,23 @@ namespace TalsaVan.Mobile.App.ViewModels.Ajustes
         {
             this.ajusteService = ajusteService;
             this.dispositivoService = dispositivoService;
-            primeraEjecucion = true;
             Title = "Ajustes";
             NroVersionApp = dispositivoService.VersionApp;
             AlertaVisible = false;
+        }
+
+        /// <summary>
+        /// The server's value, from the query. The switch starts off, so only a true value fires Toggled as it is
+        /// applied: only then is the first call not the user's.
+        /// </summary>
+        public bool RecibeNotificacionesServidor
+        {
+            get => RecibeNotificaciones;
+            set
+            {
+                primeraEjecucion = value;
+                RecibeNotificaciones = value;
+            }
         }
 
         [RelayCommand]

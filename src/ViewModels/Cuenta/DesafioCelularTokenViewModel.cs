@@ -232,9 +232,10 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
     private void TimerCallback(Object? o)
     {
         // Stopping first prevents a second callback while this one runs; once resend is enabled
-        // the loop ends and is only restarted by a successful resend.
+        // the loop ends and is only restarted by a successful resend. It also ends once the code is
+        // accepted, so an expired countdown cannot redirect from the next page.
         DetenerTimer();
-        if (ReenvioHabilitado)
+        if (ReenvioHabilitado || Alta?.CelularValidado == true)
             return;
 
         ActualizarTiempoRestante();

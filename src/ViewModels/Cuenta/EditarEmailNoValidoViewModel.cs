@@ -82,10 +82,12 @@ public partial class EditarEmailNoValidoViewModel : EmailNoValidoViewModel
 
             var respuesta = await usuarioService.ValidarNuevoEmail(pedido);
 
-            // A rejected email reopens the rejection screen with the same data, and from then on
-            // back from here follows the base behaviour.
+            // A rejected email reopens the rejection screen, which shows the address just rejected, and
+            // from then on back from here follows the base behaviour.
             if (!respuesta.EmailPermitido)
             {
+                DatosEmailNoValido.Email = Email;
+
                 await Navegacion.IrAPagina<EmailNoValidoPage>(
                     Navegacion.ArmarParametros(DatosEmailNoValido));
 
@@ -101,7 +103,7 @@ public partial class EditarEmailNoValidoViewModel : EmailNoValidoViewModel
                 return;
             }
 
-            // The shared data is updated only after the server accepts the email, since the token
+            // IdConsultaVid is stored only after the server accepts the email, since the token
             // screen sends IdConsultaVid and Email in its request.
             DatosEmailNoValido.IdConsultaVid = respuesta.IdConsultaVid;
             DatosEmailNoValido.Email = Email;

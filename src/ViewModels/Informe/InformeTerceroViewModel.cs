@@ -95,10 +95,6 @@ public partial class InformeTerceroViewModel : BaseViewModel
 		}
 	}
 
-	/// <summary>
-	/// Only the limit and expired-session errors are caught here; any other exception leaves this
-	/// command.
-	/// </summary>
 	[RelayCommand]
 	private async Task VerInformeCompleto()
 	{
@@ -116,6 +112,11 @@ public partial class InformeTerceroViewModel : BaseViewModel
 			await DisplayHelper.DisplayAlert(exception, "Sesión vencida");
 			App.Sesion.LimpiarDatos();
 			await Navegacion.IrALogin();
+		}
+		catch (Exception exception)
+		{
+			// No connection, or no PDF for this document: the error's own message.
+			await DisplayHelper.DisplayAlert(exception);
 		}
 		finally
 		{

@@ -138,6 +138,11 @@ public partial class InformeViewModel : BaseViewModel
 			App.Sesion.LimpiarDatos();
 			await Navegacion.IrALogin();
 		}
+		catch (Exception exception)
+		{
+			// No connection, or no PDF for this document: the error's own message.
+			await DisplayHelper.DisplayAlert(exception);
+		}
 		finally
 		{
 			IsBusy = false;

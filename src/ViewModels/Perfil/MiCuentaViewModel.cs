@@ -41,14 +41,15 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil
         }
 
         /// <summary>
-        /// The account is fetched only when the profile asked for it (once per login); otherwise the
-        /// session already holds it, including the changes saved by the edit pages.
+        /// The account is fetched when the profile asked for it (once per login), or while the profile
+        /// has not loaded this login (a new account opens on the report tab); otherwise the session
+        /// already holds it, including the changes saved by the edit pages.
         /// </summary>
         public async Task CargarMiCuenta()
         {
             try
             {
-                if (App.Sesion.DebeCargarMiCuenta)
+                if (App.Sesion.DebeCargarMiCuenta || !App.Sesion.PerfilCargado)
                 {
                     IsBusy = true;
                     var respuesta = await miCuentaService.ObtenerDatosMiCuenta();

@@ -25,16 +25,20 @@ namespace TalsaVan.Mobile.App.ViewModels.Reclamos
         [ObservableProperty] string piso;
         [ObservableProperty] string depto;
 
-        public ReclamosViewModel()
+        private readonly MiCuentaService miCuentaService;
+
+        public ReclamosViewModel(MiCuentaService miCuentaService)
         {
+            this.miCuentaService = miCuentaService;
             Title = "Reclamos";
         }
 
         /// <summary>
         /// Prefills the form from the session address only the first time, so coming back from the
-        /// next step keeps what the user typed.
+        /// next step keeps what the user typed. The session holds the address once Mi Cuenta is
+        /// loaded, so it is loaded here when the profile asked for it and Mi Cuenta was not opened.
         /// </summary>
-        public void Iniciar()
+        public async Task Iniciar()
         {
             if (Provincias != null)
             {
@@ -42,6 +46,23 @@ namespace TalsaVan.Mobile.App.ViewModels.Reclamos
             }
 
             Provincias = CuentaHelper.CargarProvincias();
+            if (App.Sesion.DebeCargarMiCuenta)
+            {
+                try
+                {
+                    IsBusy = true;
+                    CuentaHelper.GuardarMiCuentaEnSesion(await miCuentaService.ObtenerDatosMiCuenta());
+                }
+                catch (Exception)
+                {
+                    // The form then starts from what the session holds; the user can still type it.
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
+            }
+
             Provincia = Provincias.FirstOrDefault(p => p.IdProvincia.ToString() == App.Sesion.IdProvincia);
             Localidad = App.Sesion.Localidad;
             Calle = App.Sesion.Calle;
