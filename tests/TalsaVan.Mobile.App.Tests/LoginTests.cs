@@ -120,10 +120,13 @@ public class LoginTests : PruebaApp
         Assert.Equal("EDITAR EMAIL", noValido.TextoBoton);
         Tocar(noValido.SalirCommand);
         var editar = Vm<EditarEmailNoValidoViewModel>();
+        Tocar(editar.IngresarNuevoEmailCommand);
+        Assert.Contains("Debe completar el campo email", Dispositivo.EnUI(() => new Pantalla().Dibujar()));
         Escribir(() => editar.Email = "patricia.molina@correo.example");
         Tocar(editar.IngresarNuevoEmailCommand);
 
         En<EditarEmailNoValidoTokenPage>();
+        Assert.Empty(editar.MensajeError);
         var codigo = UltimoCodigo();
         var token = Vm<EditarEmailNoValidoTokenViewModel>();
         Escribir(() => (token.CodigoPrimerDigito, token.CodigoSegundoDigito, token.CodigoTercerDigito) = (codigo[..1], codigo[1..2], codigo[2..]));

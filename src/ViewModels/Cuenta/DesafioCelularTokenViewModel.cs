@@ -217,11 +217,11 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
         TextoTiempoRestante = $"{tiempoRestante:00}";
     }
 
-    private void EncenderTimer()
+    private void EncenderTimer(int espera = 0)
     {
-        // Fires immediately with no period; each tick schedules the next by calling this again, so
-        // the loop runs as fast as callbacks complete rather than once per second.
-        timerReenvioSMS.Change(0, -1);
+        // Fires after the wait with no period; each tick schedules the next by calling this again
+        // with a one-second wait, so the countdown ticks once per second.
+        timerReenvioSMS.Change(espera, -1);
     }
 
     private void DetenerTimer()
@@ -239,6 +239,6 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
             return;
 
         ActualizarTiempoRestante();
-        EncenderTimer();
+        EncenderTimer(1000);
     }
 }

@@ -287,10 +287,11 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
             return this.indicePregunta < this.Preguntas.Count - 1;
         }
 
-        private void EncenderTimer()
+        private void EncenderTimer(int espera = 0)
         {
-            // Due time 0 fires at once; period -1 makes it one-shot, so the callback re-arms it.
-            this.timerPregunta.Change(0, -1);
+            // Due time 0 fires at once; period -1 makes it one-shot, so the callback re-arms it a
+            // second later.
+            this.timerPregunta.Change(espera, -1);
             this.timerEncendido = true;
         }
 
@@ -321,7 +322,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
         }
 
         /// <summary>
-        /// Ticks back to back, each callback re-arming the timer once more until the deadline
+        /// Ticks once a second, each callback re-arming the timer once more until the deadline
         /// passes.
         /// </summary>
         private void TimerPreguntaCallBack(object o)
@@ -331,7 +332,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
 
             if (DateTime.Now < this.vencimiento)
             {
-                this.EncenderTimer();
+                this.EncenderTimer(1000);
                 return;
             }
 

@@ -98,7 +98,7 @@ public class DesafioEscaneoDniViewModel : AltaViewModel
         }
     }
 
-    private void EncenderTimer() => timer?.Change(0, -1);
+    private void EncenderTimer(int espera = 0) => timer?.Change(espera, -1);
     private void DetenerTimer() => timer?.Change(-1, -1);
 
     private void TimerCallback(object o)
@@ -109,7 +109,7 @@ public class DesafioEscaneoDniViewModel : AltaViewModel
             if (IsBusy)
                 return;
 
-            if (DateTime.Now < tiempoLimite) EncenderTimer();
+            if (DateTime.Now < tiempoLimite) EncenderTimer(1000);
             else if (Shell.Current.CurrentPage is DesafioEscaneoDniPage)
                 MainThread.BeginInvokeOnMainThread(async () => await Navegacion.VolverAtras());
         }

@@ -171,6 +171,7 @@ public partial class EditarEmailNoValidoTokenViewModel : EmailNoValidoViewModel
             return false;
         }
 
+        MensajeError = string.Empty;
         return true;
     }
     #endregion

@@ -153,6 +153,7 @@ public partial class EditarEmailNoValidoViewModel : EmailNoValidoViewModel
             return false;
         }
 
+        MensajeError = string.Empty;
         return true;
     }
     #endregion

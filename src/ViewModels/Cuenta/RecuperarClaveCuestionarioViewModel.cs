@@ -149,11 +149,11 @@ public partial class RecuperarClaveCuestionarioViewModel : RecuperarClaveViewMod
     }
 
     #region TIMER
-    void EncenderTimer()
+    void EncenderTimer(int espera = 0)
     {
         // Due time 0 with infinite period fires the callback immediately and once; the callback
-        // re-arms it, so the label refreshes as fast as the callback can run.
-        this.timerPregunta.Change(0, Timeout.Infinite);
+        // re-arms it with a one-second wait, so the label refreshes once a second.
+        this.timerPregunta.Change(espera, Timeout.Infinite);
         this.timerEncendido = true;
     }
 
@@ -194,7 +194,7 @@ public partial class RecuperarClaveCuestionarioViewModel : RecuperarClaveViewMod
         // of a second still re-arms the timer.
         if (DateTime.Now < this.vencimiento)
         {
-            EncenderTimer();
+            EncenderTimer(1000);
         }
         else
         {
