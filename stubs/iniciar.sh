@@ -3,13 +3,15 @@
 # free loopback port in the background, and runs the phone stand-in in the foreground with the app's settings. The
 # server stops when the phone exits. Arguments go to the phone (--datos DIR, --id ID, --version V).
 # Settings: TALSAVAN_CLAVE_CIFRADO and TALSAVAN_IV_CIFRADO (the same to the app and the server), PELVELIX_DATOS,
-# PELVELIX_BUZON (outbox file), PELVELIX_VERSION_MINIMA, PELVELIX_LIMITE_DIARIO.
+# PELVELIX_BUZON (outbox file), PELVELIX_ESTADO (the server's state, kept between starts; delete it to start from the
+# seed again), PELVELIX_VERSION_MINIMA, PELVELIX_LIMITE_DIARIO.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
 export TALSAVAN_CLAVE_CIFRADO="${TALSAVAN_CLAVE_CIFRADO:-clave-local-de-32-bytes-talsavan}"
 export TALSAVAN_IV_CIFRADO="${TALSAVAN_IV_CIFRADO:-iv-local-16bytes}"
 export PELVELIX_BUZON="${PELVELIX_BUZON:-$PWD/stubs/buzon.txt}"
+export PELVELIX_ESTADO="${PELVELIX_ESTADO:-$PWD/stubs/estado.json}"
 
 dotnet build stubs/Pelvelix/Pelvelix.csproj -v q -nologo -clp:"ErrorsOnly;NoSummary" >&2
 dotnet build stubs/Telefono/Telefono.csproj -v q -nologo -clp:"ErrorsOnly;NoSummary" >&2

@@ -1,6 +1,7 @@
 // A stand-in for the Pelvelix backend server, used because the real service cannot be reached from here.
 // It speaks the app's protocol as src/Services/Pelvelix/BaseService.cs and src/Utils/Criptografia.cs define it, and
-// answers every call from the state in Estado (seeded from datos.json). Codes "sent" by e-mail or SMS go to the Buzon.
+// answers every call from the state in Estado (seeded from datos.json, or kept in PELVELIX_ESTADO between starts).
+// Codes "sent" by e-mail or SMS go to the Buzon.
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -12,10 +13,11 @@ namespace Pelvelix
 {
     /// <summary>
     /// Settings, from environment variables or arguments (--NOMBRE=valor). The key and IV are the app's own
-    /// (TALSAVAN_CLAVE_CIFRADO, TALSAVAN_IV_CIFRADO), read as UTF-8 bytes.
+    /// (TALSAVAN_CLAVE_CIFRADO, TALSAVAN_IV_CIFRADO), read as UTF-8 bytes. ArchivoEstado (PELVELIX_ESTADO) is the file
+    /// that keeps the state between starts; without it nothing is written.
     /// </summary>
     public record Ajustes(int Puerto, string Datos, string Buzon, string VersionMinima, int LimiteDiario, int MinutosSesion,
-        byte[] Clave, byte[] Iv)
+        byte[] Clave, byte[] Iv, string ArchivoEstado)
     {
         public static Ajustes Leer(IConfiguration config)
         {
@@ -32,7 +34,8 @@ namespace Pelvelix
                 int.Parse(Valor("PELVELIX_LIMITE_DIARIO", "20")),
                 int.Parse(Valor("PELVELIX_MINUTOS_SESION", "60")),
                 Encoding.UTF8.GetBytes(config["TALSAVAN_CLAVE_CIFRADO"]),
-                Encoding.UTF8.GetBytes(config["TALSAVAN_IV_CIFRADO"]));
+                Encoding.UTF8.GetBytes(config["TALSAVAN_IV_CIFRADO"]),
+                Valor("PELVELIX_ESTADO", null));
         }
     }
 
@@ -109,7 +112,8 @@ namespace Pelvelix
     /// <summary>
     /// The protocol around every call: the Version header (409 below the minimum), the X-Requested device header,
     /// encrypted bodies ("application/enc") and the encrypted GET data in "t", and encrypted JSON answers.
-    /// Calls are served one at a time, so the handlers share the state without locks.
+    /// Calls are served one at a time, so the handlers share the state without locks. After a call other than a GET (GETs
+    /// change only what is not kept) the state is saved to PELVELIX_ESTADO, still under the lock.
     /// </summary>
     public class Protocolo(Estado estado)
     {
@@ -154,6 +158,10 @@ namespace Pelvelix
             try
             {
                 await siguiente(ctx);
+                if (!HttpMethods.IsGet(pedido.Method))
+                {
+                    estado.Guardar();
+                }
             }
             finally
             {
