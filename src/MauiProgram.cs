@@ -236,10 +236,10 @@ namespace TalsaVan.Mobile.App
             builder.Services.AddTransient<RecuperarClaveResultadoPage>();
 
             // Perfil
-            builder.Services.AddSingleton<PerfilPage>();
-            // PerfilPage is registered as a singleton, so the same page instance is returned on
-            // every resolve for the whole run, while the edit pages below it are created new each
-            // time.
+            builder.Services.AddTransient<PerfilPage>();
+            // The tab pages are transient: Shell drops a tab's page when the user leaves the tab
+            // bar, and only a new page appears (and loads) on the next visit; the same page would
+            // not. Their view models stay singletons.
             builder.Services.AddTransient<MiCuentaPage>();
             builder.Services.AddTransient<EdicionDocumentoPage>();
             builder.Services.AddTransient<EdicionRazonSocialPage>();
@@ -254,25 +254,25 @@ namespace TalsaVan.Mobile.App
             builder.Services.AddTransient<InvitarAmigosPage>();
 
             // Informe
-            builder.Services.AddSingleton<InformePage>();
+            builder.Services.AddTransient<InformePage>();
             // Transient report pages are created again on each navigation.
             builder.Services.AddTransient<CompartirInformePage>();
             builder.Services.AddTransient<InformeTerceroPage>();
 
             // Localizador
-            builder.Services.AddSingleton<LocalizadorPage>();
+            builder.Services.AddTransient<LocalizadorPage>();
             // The result and detail pages are rebuilt for every search.
             builder.Services.AddTransient<ResultadoLocalizadorPage>();
             builder.Services.AddTransient<DetalleResultadoPage>();
             builder.Services.AddTransient<BusquedaAvanzadaPage>();
 
             // Notificaciones
-            builder.Services.AddSingleton<NotificacionesPage>();
+            builder.Services.AddTransient<NotificacionesPage>();
             // Each notification detail page is a fresh instance.
             builder.Services.AddTransient<NotificacionDetallePage>();
 
             // Menú
-            builder.Services.AddSingleton<MenuPage>();
+            builder.Services.AddTransient<MenuPage>();
 
             // Ajustes
             builder.Services.AddTransient<AjustesPage>();

@@ -116,6 +116,9 @@ public class Pantalla
                     if (Buscar<ItemsView>(Dispositivo.PaginaActual) is not { } desplazable)
                         return "No hay ninguna lista en esta página.";
                     var ultimo = (desplazable.ItemsSource?.Cast<object>().Count() ?? 0) - 1;
+                    // A list with no items cannot be scrolled: nothing happens.
+                    if (ultimo < 0)
+                        return null;
                     desplazable.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = ultimo, CenterItemIndex = ultimo });
                     return null;
                 case "camara":

@@ -3,7 +3,10 @@ using TalsaVan.Mobile.App.Models;
 using TalsaVan.Mobile.App.ViewModels;
 using TalsaVan.Mobile.App.ViewModels.Ajustes;
 using TalsaVan.Mobile.App.ViewModels.Cuenta;
+using TalsaVan.Mobile.App.ViewModels.Informe;
+using TalsaVan.Mobile.App.ViewModels.Localizador;
 using TalsaVan.Mobile.App.ViewModels.Menu;
+using TalsaVan.Mobile.App.ViewModels.Notificaciones;
 using TalsaVan.Mobile.App.ViewModels.Perfil;
 using TalsaVan.Mobile.App.ViewModels.Perfil.MiCuenta;
 using TalsaVan.Mobile.App.Views.Ajustes;
@@ -59,6 +62,8 @@ public class PerfilTests : PruebaApp
     {
         IniciarSesion("23456789", "Gomez2024");
         Tocar(Vm<PerfilViewModel>().BusquedaAvanzadaCommand);
+        TocarTab(1);
+        TocarTab(3);
         TocarTab(4);
         var menu = Vm<MenuViewModel>();
         Assert.Equal("10 CRÉDITOS", menu.Creditos);
@@ -78,6 +83,18 @@ public class PerfilTests : PruebaApp
         Assert.Null(Estado.UsuarioDelToken(token, out _));
         Assert.All(Dispositivo.EnUI(() => Shell.Current.Items.OfType<TabBar>().Single().Items.Select(t => t.Navigation.NavigationStack.Count).ToList()),
             cantidad => Assert.Equal(1, cantidad));
+
+        // Logged in again as someone else (0 credits, no notifications), each tab shows that person on its first visit.
+        IniciarSesion("33444555", "Acosta2024");
+        Assert.Equal("Pablo Nicolás Acosta", Vm<PerfilViewModel>().NombreCompleto);
+        TocarTab(1);
+        Assert.Contains("<li>DNI: 33444555</li>", Vm<InformeViewModel>().ContenidoHtml.Html);
+        TocarTab(2);
+        Assert.Equal("0 créditos", Vm<LocalizadorViewModel>().Creditos);
+        TocarTab(3);
+        Assert.True(Vm<NotificacionesViewModel>().SinNotificaciones);
+        TocarTab(4);
+        Assert.Equal("0 CRÉDITOS", menu.Creditos);
     }
 
     [Fact]

@@ -76,10 +76,11 @@ public abstract class PruebaApp : IAsyncLifetime
         Calma();
     }
 
-    /// <summary>Logs in as a user does, from the first page to the Perfil tab.</summary>
+    /// <summary>Logs in as a user does, from the first page (or the login page) to the Perfil tab.</summary>
     protected static void IniciarSesion(string documento, string clave)
     {
-        Tocar(Vm<ViewModels.MainViewModel>().ContinuarCommand);
+        if (Pagina is not Views.Cuenta.LoginPage)
+            Tocar(Vm<ViewModels.MainViewModel>().ContinuarCommand);
         var login = Vm<ViewModels.Cuenta.LoginViewModel>();
         Escribir(() => login.Documento = documento);
         Tocar(login.LoginCommand);
