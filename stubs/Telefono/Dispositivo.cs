@@ -40,6 +40,7 @@ public static class Dispositivo
 {
     static readonly HiloUI ui = new();
     static int http;
+    static DateTime ultimaRed;
     static Red red;
     static TaskCompletionSource<FileResult> archivo;
 
@@ -159,10 +160,11 @@ public static class Dispositivo
     public static void EnUI(Action a) => EnUI(() => { a(); return 0; });
 
     /// <summary>
-    /// Waits (off the UI thread) until the UI work settles: nothing queued for the UI thread, no HTTP request
-    /// in flight, and the async work started there (async void handlers and commands) done, waiting for the
-    /// user (an alert or a picker), or stuck (none started or ended for 3 s, as an alert asked of a page that
-    /// left the glass). False if it did not settle within max (default 60 s).
+    /// Waits (off the UI thread) until the UI work settles: nothing queued for the UI thread or the thread pool
+    /// (where a request's answer is read before the app's await resumes), no HTTP request in flight, and the
+    /// async work started there (async void handlers and commands) done, waiting for the user (an alert or a
+    /// picker), or stuck (none started or ended, and no HTTP request ended, for 3 s, as an
+    /// alert asked of a page that left the glass). False if it did not settle within max (default 60 s).
     /// </summary>
     public static bool EsperarCalma(TimeSpan? max = null)
     {
@@ -171,8 +173,8 @@ public static class Dispositivo
         while (DateTime.UtcNow < limite)
         {
             var esperaUsuario = Alertas.Count > 0 || ArchivoPedido != null;
-            var calma = ui.Pendientes == 0 && Volatile.Read(ref http) == 0
-                && (ui.EnCurso == 0 || esperaUsuario || DateTime.UtcNow - ui.UltimoCambio > TimeSpan.FromSeconds(3));
+            var calma = ui.Pendientes == 0 && Volatile.Read(ref http) == 0 && ThreadPool.PendingWorkItemCount == 0
+                && (ui.EnCurso == 0 || esperaUsuario || DateTime.UtcNow - (ui.UltimoCambio > ultimaRed ? ui.UltimoCambio : ultimaRed) > TimeSpan.FromSeconds(3));
             quietas = calma ? quietas + 1 : 0;
             if (quietas == 5)
                 return true;
@@ -297,7 +299,11 @@ public static class Dispositivo
             else if (evento.Key == "System.Net.Http.HttpRequestOut.Stop")
                 // HttpClient still reads the body after Stop, before the app's await resumes: the request counts a
                 // moment longer, so that a settled UI is not seen in that gap.
-                Task.Delay(200).ContinueWith(_ => Interlocked.Decrement(ref http));
+                Task.Delay(200).ContinueWith(_ =>
+                {
+                    ultimaRed = DateTime.UtcNow;
+                    Interlocked.Decrement(ref http);
+                });
         }
 
         public void OnCompleted() { }
