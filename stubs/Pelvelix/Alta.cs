@@ -217,6 +217,8 @@ public static class RutasAlta
                 CelularValidado = identificacion.CelularValidado,
                 Creditos = estado.CreditosIniciales,
                 TokenNotificacion = p.TokenNotificacion,
+                // An id freed by a deleted account can come back: that account's tokens are void for this one.
+                SesionesDesde = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
             };
             estado.Usuarios.Add(usuario);
             estado.RegistrarDispositivo(ctx.Uuid(), usuario.Dni);
