@@ -109,9 +109,11 @@ namespace TalsaVan.Mobile.App.Controls
 
         void UpdateBadge(Google.Android.Material.Badge.BadgeDrawable badge, ShellTemplate template, int value)
         {
-            // Zero or negative values hide the badge and keep the old number and style.
+            // Zero or negative values hide the badge and set its number to zero, so a later
+            // decrease keeps it hidden; the old style stays.
             if (value <= 0)
             {
+                badge.Number = 0;
                 badge.SetVisible(false); return;
             }
 

@@ -95,6 +95,12 @@ public class PerfilTests : PruebaApp
         Assert.True(Vm<NotificacionesViewModel>().SinNotificaciones);
         TocarTab(4);
         Assert.Equal("0 CRÉDITOS", menu.Creditos);
+
+        // Ajustes failing on the server (here its sessions are closed) shows the menu's alert.
+        Estado.CerrarSesiones(Estado.CuentaPorDocumento("33444555"));
+        Tocar(menu.MenuSeleccionadoCommand, menu.Items[2]);
+        Assert.Equal("Ocurrió un inconveniente en la operación.\nPor favor, intenta más tarde.", Alerta().Mensaje);
+        Responder();
     }
 
     [Fact]
@@ -150,6 +156,16 @@ public class PerfilTests : PruebaApp
         Assert.Equal(("San Martín", "120", "Villa María", 12441), (usuario.Domicilio.Calle, usuario.Domicilio.Numero, usuario.Domicilio.Localidad, usuario.Domicilio.IdProvincia));
         En<MiCuentaPage>();
         Assert.Equal(("San Martín 120", "Villa María, Córdoba"), (cuenta.Domicilio, cuenta.DetalleDomicilio));
+
+        // A save that fails on the server (its sessions closed) says so, and the date stays.
+        Tocar(cuenta.EditarDocumentoCommand);
+        documento = Vm<EdicionDocumentoViewModel>();
+        Estado.CerrarSesiones(usuario);
+        Escribir(() => documento.FechaVencimientoDni = new DateTime(2034, 1, 15));
+        Tocar(documento.GuardarVencimientoCommand);
+        Assert.Equal("No fue posible guardar los cambios.\nPor favor, intentá nuevamente.", Alerta().Mensaje);
+        Responder();
+        Assert.Equal(new DateOnly(2033, 1, 15), usuario.FechaVencimientoDni);
     }
 
     [Fact]
@@ -205,7 +221,7 @@ public class PerfilTests : PruebaApp
         var vm = Vm<CambiarClaveViewModel>();
         Escribir(() => (vm.ClaveActual, vm.ClaveNueva, vm.ClaveRepetida) = ("Otra2024x", "Nueva2025", "Nueva2025"));
         Tocar(vm.CambiarClaveCommand);
-        Assert.Equal("Ingresá tu clave actual", vm.ClaveActualMensajeError);
+        Assert.Equal("La clave es incorrecta", vm.ClaveActualMensajeError);
         Assert.Equal("Gomez2024", Estado.UsuarioPorId(1).Clave);
 
         var token = Dispositivo.EnUI(() => App.Sesion.TokenUR);

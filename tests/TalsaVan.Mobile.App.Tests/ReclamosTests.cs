@@ -106,6 +106,17 @@ public class ReclamosTests : PruebaApp
         En<SubirDocumentoReclamoPage>();
         Assert.Empty(Dispositivo.Alertas);
         Assert.Single(Estado.Documentos);
+
+        // Giving up on an unsupported file after an image page sends that page.
+        Tocar(Vm<SubirDocumentoReclamoViewModel>().AccederAlmacenamientoCommand);
+        Elegir("archivos", "factura.png", Png);
+        Responder(false);
+        Elegir("archivos", "nota.txt", [0x68, 0x6F, 0x6C, 0x61]);
+        Responder(false);
+        Assert.Equal("Documentación agregada", Alerta().Titulo);
+        Responder(true);
+        Assert.Equal("png", Estado.Documentos.Values.Last().Paginas.Single().Formato);
+        Assert.Equal("Se han agregado 2 documentos.", Vm<TipoReclamoViewModel>().DocumentosAdjuntos);
     }
 
     [Fact]

@@ -22,7 +22,7 @@ public class PdfService : IPdf
         {
             file.Delete();
         }
-        if(System.IO.Directory.Exists(path))
+        if(System.IO.Directory.Exists(path) && !System.IO.Directory.EnumerateFileSystemEntries(path).Any())
         {
             System.IO.Directory.Delete(path);
         }        

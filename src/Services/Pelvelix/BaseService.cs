@@ -31,7 +31,7 @@ namespace TalsaVan.Mobile.App.Services.Pelvelix
             {
                 throw new SinInternetException("Hubo un problema con la conexión.\nPor favor, intentá nuevamente más tarde.");
             }
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", $"Bearer {App.Sesion.TokenUR}");
             httpClient.DefaultRequestHeaders.Add("Version", dispositivoService.VersionApp);
             httpClient.DefaultRequestHeaders.Add("X-Requested", ArmarEncabezadoRequested());
@@ -77,7 +77,7 @@ namespace TalsaVan.Mobile.App.Services.Pelvelix
             {
                 throw new SinInternetException("Hubo un problema con la conexión.\nPor favor, intentá nuevamente más tarde.");
             }
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", $"Bearer {App.Sesion.TokenUR}");
             httpClient.DefaultRequestHeaders.Add("Version", dispositivoService.VersionApp);
             httpClient.DefaultRequestHeaders.Add("X-Requested", ArmarEncabezadoRequested());

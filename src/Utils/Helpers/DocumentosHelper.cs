@@ -9,7 +9,7 @@ public static class DocumentosHelper
 
     public static bool EsDeEmpresa(string documento)
     {
-        return (EsCuit(documento) && ObtenerPrefijoCuit(documento) == PrefijoCuit.Empresa);
+        return (EsCuit(documento) && VerificarDigitosCuit(documento) && ObtenerPrefijoCuit(documento) == PrefijoCuit.Empresa);
     }
 
     public static PrefijoCuit ObtenerPrefijoCuit(string documento)
@@ -274,8 +274,8 @@ public static class DocumentosHelper
     {
         if (EsDni(doc))
         {
-            // Length is taken from the untrimmed value while EsDni trims, so surrounding spaces
-            // can shift the dots.
+            // Trimmed as EsDni counts it, so surrounding spaces do not shift the dots.
+            doc = doc.Trim();
             int longitud = doc.Length;
             switch (longitud)
             {
@@ -297,6 +297,7 @@ public static class DocumentosHelper
         }
         else if (EsCuit(doc))
         {
+            doc = doc.Trim();
             return string.Format("{0}-{1}-{2}", doc.Substring(0, 2), doc.Substring(2, 8), doc.Substring(10, 1));
         }
         else
@@ -368,7 +369,8 @@ public static class DocumentosHelper
             default:
                 return string.Empty;
         }
-        string cuit = prefijo + documento;
+        // The DNI takes eight digits in a CUIT, so a shorter one is padded with leading zeros.
+        string cuit = prefijo + documento.PadLeft(8, '0');
         try
         {
             string digitoVerificador = CalcularDigitoVerificador(cuit);

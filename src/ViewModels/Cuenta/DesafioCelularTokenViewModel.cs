@@ -65,6 +65,7 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
     [RelayCommand]
     private async Task ValidarCodigo()
     {
+        var intentos = Alta.CelularIntentos;
         try
         {
             var codigoVerificacion = CuentaHelper.ArmarCodigo(CodigoPrimerDigito, CodigoSegundoDigito, CodigoTercerDigito);
@@ -109,9 +110,9 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
         }
         catch (Exception)
         {
-            // An unexpected failure is not counted against the user; this undoes an increment only
-            // if the failure came after it, otherwise it lowers the count by one.
-            Alta.CelularIntentos--;
+            // An unexpected failure is not counted against the user: the count is put back to what
+            // it was before this attempt.
+            Alta.CelularIntentos = intentos;
             await DisplayHelper.DisplayAlert("Ocurrió un problema al validar el código del celular. Intentá nuevamente más tarde.");
             await Navegacion.VolverAtras();
         }
@@ -195,7 +196,9 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
         {
             TextoTiempoRestante = "00";
             ReenvioHabilitado = true;
-            if(reenviosSMS >= maxEnvioSMS)
+            // Only while this page is shown: a countdown left running after the user moved on
+            // does not redirect from a later page.
+            if(reenviosSMS >= maxEnvioSMS && Shell.Current.CurrentPage?.BindingContext == this)
             {
                 Alta.CelularValidado = false;
 

@@ -24,13 +24,13 @@ public partial class DesafioCelularViewModel : AltaViewModel
     {
         try
         {
+            // Trimmed before validation, so the length checks count the digits that are sent in
+            // the SMS request.
+            Alta.CelularArea = Alta.CelularArea?.Trim();
+            Alta.CelularNumero = Alta.CelularNumero?.Trim();
+
             if (!ValidarTelefono())
                 return;
-
-            // Trimming happens after validation, so length checks count surrounding whitespace;
-            // the trimmed values are what is sent in the SMS request.
-            Alta.CelularArea = Alta.CelularArea.Trim();
-            Alta.CelularNumero = Alta.CelularNumero.Trim();
 
             IsBusy = true;
             RespuestaAltaCelularDto respuestaAlta = await CuentaHelper.EnviarSMS(Alta, desafioService);

@@ -27,8 +27,8 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
         private bool timerEncendido;
 
         /// <summary>
-        /// One-shot timer re-armed from its own callback, so callbacks never overlap; it runs on a
-        /// thread-pool thread, not the UI thread.
+        /// One-shot timer re-armed from its own callback, so callbacks never overlap; it fires on a
+        /// thread-pool thread, and the callback goes on on the UI thread.
         /// </summary>
         private Timer timerPregunta;
 
@@ -323,10 +323,20 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
 
         /// <summary>
         /// Ticks once a second, each callback re-arming the timer once more until the deadline
-        /// passes.
+        /// passes. Each tick runs on the UI thread, where an answer stops the timer, so a tick that
+        /// comes after the stop does nothing.
         /// </summary>
         private void TimerPreguntaCallBack(object o)
         {
+            if (!MainThread.IsMainThread)
+            {
+                MainThread.BeginInvokeOnMainThread(() => this.TimerPreguntaCallBack(o));
+                return;
+            }
+
+            if (!this.timerEncendido)
+                return;
+
             this.DetenerTimer();
             this.ActualizarTiempoRestante();
 

@@ -96,7 +96,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
             // it and step 2 without it.
             TituloDesafio = $"Paso {(value.CelularValidado ? 3 : 2)}: NRO. DE TRÁMITE DNI";
             ColorSegundoPaso = value.CelularValidado ? App.GetColor("ColorVerde") : App.GetColor("ColorAmarillo");
-            ColorTercerPaso = value.CelularValidado ? App.GetColor("ColorVerde") : App.GetColor("ColorGrisClaro");
+            ColorTercerPaso = value.CelularValidado ? App.GetColor("ColorAmarillo") : App.GetColor("ColorGrisClaro");
             CelularNoValidado = !value.CelularValidado;
             ActualizarVista();
         }

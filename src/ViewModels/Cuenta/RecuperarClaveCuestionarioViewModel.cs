@@ -19,7 +19,7 @@ public partial class RecuperarClaveCuestionarioViewModel : RecuperarClaveViewMod
     UsuarioService usuarioService;
     /// <summary>
     /// One-shot System.Threading.Timer that re-arms itself each tick, so callbacks never overlap;
-    /// it runs off the UI thread.
+    /// it fires off the UI thread, and the callback goes on on the UI thread.
     /// </summary>
     Timer timerPregunta;
     DateTime vencimiento;
@@ -185,6 +185,13 @@ public partial class RecuperarClaveCuestionarioViewModel : RecuperarClaveViewMod
 
     void TimerPreguntaCallBack(object o)
     {
+        // Each tick runs on the UI thread, so it never changes the options while the user picks one.
+        if (!MainThread.IsMainThread)
+        {
+            MainThread.BeginInvokeOnMainThread(() => TimerPreguntaCallBack(o));
+            return;
+        }
+
         // Stopped first so timerEncendido is false while this tick runs; it is re-armed only if
         // time remains.
         DetenerTimer();

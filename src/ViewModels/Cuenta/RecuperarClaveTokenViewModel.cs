@@ -151,15 +151,14 @@ public partial class RecuperarClaveTokenViewModel : RecuperarClaveViewModel
             // password.
             if (!Datos.CelularValidado)
             {
-                // Set before the request so the registration sends the phone as validated.
-                Datos.CelularValidado = true;
-
+                // The registration sends the phone as validated; Datos is marked only once it
+                // succeeds, so a failed registration is tried again with the next valid code.
                 var dto = new PedidoRegistrarCelularDto
                 {
                     IdUsuario = Datos.IdUsuario,
                     Area = Datos.Area,
                     Numero = Datos.Numero,
-                    CelularValidado = Datos.CelularValidado
+                    CelularValidado = true
                 };
                 var respuestaReg = await usuarioService.RegistrarCelular(dto);
                 if (!respuestaReg.TodoOk)

@@ -138,6 +138,8 @@ public partial class MenuViewModel : BaseViewModel
         }
         catch (Exception)
         {
+            // Any other failure goes on to MenuSeleccionado, which shows its alert.
+            throw;
         }
         finally
         {

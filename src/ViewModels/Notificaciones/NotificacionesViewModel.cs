@@ -81,7 +81,8 @@ public partial class NotificacionesViewModel : BaseViewModel
                 return;
             }
 
-            if (noHayMasNotificaciones)
+            // While a page is still on its way, the same last item asks for nothing more.
+            if (noHayMasNotificaciones || IsBusy)
             {
                 return;
             }

@@ -47,7 +47,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil
 
                 // The server's checks are reported on the matching field, one at a time, the same
                 // way as the local validation.
-                if (!respuesta.EsClaveActualValida) { ClaveActualMensajeError = "Ingresá tu clave actual"; return; }
+                if (!respuesta.EsClaveActualValida) { ClaveActualMensajeError = "La clave es incorrecta"; return; }
 
                 if (!respuesta.EsClaveNuevaValida) { ClaveNuevaMensajeError = "Ingresá tu clave nueva"; return; }
 

@@ -200,8 +200,8 @@ public partial class SubirDocumentoReclamoViewModel : BaseViewModel
 
     /// <summary>
     /// Gathers pages into paginasDocumento until the user finishes. Returns true when at least the
-    /// last picked file was accepted, and false when the picker is cancelled (null result) or the
-    /// user gives up on an unsupported file.
+    /// last picked file was accepted, or the user gives up on an unsupported file after earlier
+    /// pages, and false when the picker is cancelled (null result) or the user gives up with none.
     /// </summary>
     private async Task<bool> SubirDocumento(ModoSubidaDocumento modo)
     {
@@ -248,11 +248,11 @@ public partial class SubirDocumentoReclamoViewModel : BaseViewModel
             }
 
             // Reached for an unsupported file only after the user chose "Finalizar"; the lookup
-            // left the format null, so nothing is added and the flow ends with false, even if
-            // earlier image pages are already in the list.
+            // left the format null, so nothing is added, and the flow ends sending the image pages
+            // already in the list, or with false when there are none.
             if (formatoSoportado is null)
             {
-                return false;
+                return paginasDocumento.Count > 0;
             }
 
             paginasDocumento.Add(documento);

@@ -178,9 +178,9 @@ namespace TalsaVan.Mobile.App.ViewModels.Reclamos
                 !string.IsNullOrWhiteSpace(Domicilio.Depto) ? "Depto " + Domicilio.Depto : string.Empty,
             };
 
-            // Blank parts stay in the list as empty strings, so the join can leave extra spaces.
-            // Calle "Mitre", Numero "10", no Piso, Depto "B" gives "Mitre 10  Depto B".
-            var domicilio = string.Join(" ", partes);
+            // Blank parts are left out of the join: Calle "Mitre", Numero "10", no Piso, Depto "B"
+            // gives "Mitre 10 Depto B".
+            var domicilio = string.Join(" ", partes.Where(parte => parte.Length > 0));
 
             // Sends null when there is no address or it is 101 characters or longer, instead of a
             // trimmed value.

@@ -29,7 +29,8 @@ public partial class DesafioEscaneoDniPage : MasterContentPage
     private void scanView_BarcodesDetected(object sender, ZXing.Net.Maui.BarcodeDetectionEventArgs e)
     {
         // BarcodesDetected can fire repeatedly while the camera keeps detecting; the flag lets
-        // only the first reading through, and it is never reset, so the page validates once.
+        // only the first reading through, so the page validates once. A reading that could not
+        // be validated resets it, so the next one is tried.
         if (escaneado)
             return;
 
@@ -46,6 +47,7 @@ public partial class DesafioEscaneoDniPage : MasterContentPage
             }
             catch (Exception)
             {
+                escaneado = false;
             }
         });
     }

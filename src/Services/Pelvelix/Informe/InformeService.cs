@@ -55,6 +55,7 @@ namespace TalsaVan.Mobile.App.Services.Pelvelix.Informe
 
             if(!response.IsSuccessStatusCode)
             {
+                response.Dispose();
                 throw new Exception("Ocurrió un problema al obtener el informe completo.");
             }
 

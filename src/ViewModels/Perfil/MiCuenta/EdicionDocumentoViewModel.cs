@@ -66,7 +66,8 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil.MiCuenta
             }
             catch (Exception ex)
             {
-                // Other failures close no screen and show no alert here.
+                // Other failures close no screen; the date is not saved.
+                await DisplayHelper.DisplayAlert("No fue posible guardar los cambios.\nPor favor, intentá nuevamente.");
                 return;
             }
             finally
