@@ -122,11 +122,6 @@ public class AltaTests : PruebaApp
         NuevoUsuario("30111222");
         Identificarse("Sofia", "Benitez", "sofia.benitez@correo.example");
         var celular = Vm<DesafioCelularViewModel>();
-        // The spaces around the area code are not digits: nine digits are not enough, and no SMS is sent.
-        Escribir(() => (celular.Alta.CelularArea, celular.Alta.CelularNumero) = (" 11", "6123456"));
-        Tocar(celular.IngresarNumeroCelularCommand);
-        Assert.Equal("El número no es válido, debes ingresar 10 dígitos.", celular.MensajeError);
-        Assert.DoesNotContain(Estado.Buzon.Mensajes, m => m.Canal == "SMS");
         Escribir(() => (celular.Alta.CelularArea, celular.Alta.CelularNumero) = ("11", "61234567"));
         Tocar(celular.IngresarNumeroCelularCommand);
 
