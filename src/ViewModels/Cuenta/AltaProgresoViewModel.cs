@@ -107,9 +107,8 @@ public partial class AltaProgresoViewModel : AltaViewModel
             // message.
             await DisplayHelper.DisplayAlert(ex);
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            _ = ex;
             await DisplayHelper.DisplayAlert("Ocurrió un inconveniente en la creación del usuario.\n" +
                                              "Por favor, intentá más tarde.");
         }

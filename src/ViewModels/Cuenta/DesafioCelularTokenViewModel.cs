@@ -23,7 +23,7 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
     /// Seconds the user must wait after each SMS before resending is offered; also the length of
     /// the countdown started in the constructor.
     /// </summary>
-    private int tiempoEsperaRennvio = 60;
+    private int tiempoEsperaReenvio = 60;
     private int maxIntentosValidacion = 3;
     /// <summary>
     /// Counts resends only, so the initial SMS plus up to three resends can be sent; once reached,
@@ -53,9 +53,9 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
     {
         this.desafioService = desafioService;
         fechaSMSEnviado = DateTime.Now;
-        fechaReenvioHabilitado = DateTime.Now.AddSeconds(tiempoEsperaRennvio);
-        // One-shot timer: due time 0 and period -1 fire a single callback, and the callback rearms
-        // itself, so ticks never overlap.
+        fechaReenvioHabilitado = DateTime.Now.AddSeconds(tiempoEsperaReenvio);
+        // One-shot timer: due time 0 and an infinite period fire a single callback, and the callback
+        // rearms itself, so ticks never overlap.
         timerReenvioSMS = new Timer(new TimerCallback(this.TimerCallback));
         ReenvioHabilitado = false;
         TextoTiempoRestante = string.Empty;
@@ -143,7 +143,7 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
             // sent, so failed sends do not use up resends.
             reenviosSMS++;
             fechaSMSEnviado = DateTime.Now;
-            fechaReenvioHabilitado = DateTime.Now.AddSeconds(tiempoEsperaRennvio);
+            fechaReenvioHabilitado = DateTime.Now.AddSeconds(tiempoEsperaReenvio);
             ReenvioHabilitado = false;
             EncenderTimer();
         }
@@ -224,12 +224,12 @@ public partial class DesafioCelularTokenViewModel : AltaViewModel
     {
         // Fires after the wait with no period; each tick schedules the next by calling this again
         // with a one-second wait, so the countdown ticks once per second.
-        timerReenvioSMS.Change(espera, -1);
+        timerReenvioSMS.Change(espera, Timeout.Infinite);
     }
 
     private void DetenerTimer()
     {
-        timerReenvioSMS.Change(-1, -1);
+        timerReenvioSMS.Change(Timeout.Infinite, Timeout.Infinite);
     }
 
     private void TimerCallback(Object? o)

@@ -132,8 +132,6 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
                 // Always cleared, even on failure, so the loading state never sticks.
                 this.CargarCuestionario = false;
             }
-
-            await Task.FromResult(true);
         }
 
         /// <summary>
@@ -289,15 +287,15 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
 
         private void EncenderTimer(int espera = 0)
         {
-            // Due time 0 fires at once; period -1 makes it one-shot, so the callback re-arms it a
-            // second later.
-            this.timerPregunta.Change(espera, -1);
+            // Due time 0 fires at once; an infinite period makes it one-shot, so the callback re-arms
+            // it a second later.
+            this.timerPregunta.Change(espera, Timeout.Infinite);
             this.timerEncendido = true;
         }
 
         private void DetenerTimer()
         {
-            this.timerPregunta.Change(-1, -1);
+            this.timerPregunta.Change(Timeout.Infinite, Timeout.Infinite);
             this.timerEncendido = false;
         }
 

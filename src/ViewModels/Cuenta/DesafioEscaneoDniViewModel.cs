@@ -98,8 +98,8 @@ public class DesafioEscaneoDniViewModel : AltaViewModel
         }
     }
 
-    private void EncenderTimer(int espera = 0) => timer?.Change(espera, -1);
-    private void DetenerTimer() => timer?.Change(-1, -1);
+    private void EncenderTimer(int espera = 0) => timer?.Change(espera, Timeout.Infinite);
+    private void DetenerTimer() => timer?.Change(Timeout.Infinite, Timeout.Infinite);
 
     private void TimerCallback(object o)
     {

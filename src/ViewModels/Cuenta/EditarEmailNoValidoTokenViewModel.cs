@@ -41,14 +41,14 @@ public partial class EditarEmailNoValidoTokenViewModel : EmailNoValidoViewModel
     {
         this.usuarioService = usuarioService;
 
-        DatosChanged += OnDatosChanges;
+        DatosChanged += OnDatosChanged;
     }
 
     /// <summary>
     /// Runs after the base class has set EsRecuperoClave for the new data, so the spacing and
     /// cleared boxes follow the current flow.
     /// </summary>
-    private void OnDatosChanges(object sender, DatosEmailNoValidoDto value)
+    private void OnDatosChanged(object sender, DatosEmailNoValidoDto value)
     {
         // Recovery shows five boxes and the other flows three, so the gap between boxes is
         // narrower when there are more of them.

@@ -105,10 +105,10 @@ public partial class RecuperarClaveCuestionarioViewModel : RecuperarClaveViewMod
             // and Datos is carried forward under the "Datos" key the next page reads.
             RespuestaConsultaVidDto consultaVidDto = await CuentaHelper.GenerarConsultaVidParaRecuperarClave(Datos, usuarioService);
 
-            var consultaVIdParaToken = new ConsultaVid();
-            consultaVIdParaToken.IdConsultaVid = consultaVidDto.IdConsultaVid;
-            consultaVIdParaToken.DatosAdicionales.Add("Datos", Datos);
-            await Navegacion.IrAPagina<RecuperarClaveTokenPage>(Navegacion.ArmarParametros(consultaVIdParaToken));
+            var consultaVidParaToken = new ConsultaVid();
+            consultaVidParaToken.IdConsultaVid = consultaVidDto.IdConsultaVid;
+            consultaVidParaToken.DatosAdicionales.Add("Datos", Datos);
+            await Navegacion.IrAPagina<RecuperarClaveTokenPage>(Navegacion.ArmarParametros(consultaVidParaToken));
         }
         catch (ValidacionException e)
         {
@@ -207,10 +207,10 @@ public partial class RecuperarClaveCuestionarioViewModel : RecuperarClaveViewMod
         {
             // On expiry every option is cleared and disabled, yet the button is enabled, so the
             // user can submit an empty answer list and let the server reject it.
-            foreach (var o2 in this.Pregunta.Opciones)
+            foreach (var opcion in this.Pregunta.Opciones)
             {
-                o2.Seleccionada = false;
-                o2.Habilitada = false;
+                opcion.Seleccionada = false;
+                opcion.Habilitada = false;
             }
 
             BotonHabilitado = true;

@@ -69,7 +69,7 @@ public partial class RecuperarClaveGenerarNuevaViewModel : RecuperarClaveViewMod
         }
         catch (Exception e)
         {
-            await DisplayHelper.DisplayAlert($"No fue posible modificar la clave.\nPor favor, intentá más tarde.");
+            await DisplayHelper.DisplayAlert("No fue posible modificar la clave.\nPor favor, intentá más tarde.");
         }
         finally
         {

@@ -1,6 +1,6 @@
 namespace TalsaVan.Mobile.App.Views.Cuenta
 {
-    public partial class DesafioCelularPage : global::TalsaVan.Mobile.App.Views.MasterContentPage
+    public partial class DesafioCelularPage : MasterContentPage
     {
 
         /// <summary>

@@ -1,3 +1,5 @@
+using TalsaVan.Mobile.App.ViewModels.Cuenta;
+
 namespace TalsaVan.Mobile.App.Views.Cuenta {
     
     
@@ -7,7 +9,7 @@ namespace TalsaVan.Mobile.App.Views.Cuenta {
         /// Compiled bindings in the XAML (x:DataType) expect this view model type as
         /// BindingContext.
         /// </summary>
-        public EditarEmailNoValidoPage(TalsaVan.Mobile.App.ViewModels.Cuenta.EditarEmailNoValidoViewModel vm) {
+        public EditarEmailNoValidoPage(EditarEmailNoValidoViewModel vm) {
             this.InitializeComponent();
             this.BindingContext = vm;
         }
