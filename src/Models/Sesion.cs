@@ -1,5 +1,5 @@
 using TalsaVan.Mobile.App.Utils.Helpers;
-using TalsaVan.Models.App.Models.Informe;
+using TalsaVan.Mobile.App.Models.Informe;
 
 namespace TalsaVan.Mobile.App.Models;
 public class Sesion

@@ -7,7 +7,7 @@ using TalsaVan.Mobile.App.ViewModels.Localizador;
 using TalsaVan.Mobile.App.Views.Cuenta;
 using TalsaVan.Mobile.App.Views.Informe;
 using TalsaVan.Mobile.App.Views.Localizador;
-using TalsaVan.Models.App.Models.Informe;
+using TalsaVan.Mobile.App.Models.Informe;
 using Telefono;
 
 namespace TalsaVan.Mobile.App.Tests;

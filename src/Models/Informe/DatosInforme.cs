@@ -1,4 +1,4 @@
-namespace TalsaVan.Models.App.Models.Informe;
+namespace TalsaVan.Mobile.App.Models.Informe;
 
 /// <summary>
 /// The own summary report kept in the session (Sesion.Informe) until Vencimiento.

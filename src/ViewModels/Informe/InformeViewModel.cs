@@ -9,7 +9,7 @@ using TalsaVan.Mobile.App.Utils;
 using TalsaVan.Mobile.App.Utils.Exceptions;
 using TalsaVan.Mobile.App.Utils.Helpers;
 using TalsaVan.Mobile.App.Views.Informe;
-using TalsaVan.Models.App.Models.Informe;
+using TalsaVan.Mobile.App.Models.Informe;
 
 namespace TalsaVan.Mobile.App.ViewModels.Informe;
 
