@@ -115,7 +115,7 @@ public partial class AppShell : Shell
         //Miscelaneas
         Routing.RegisterRoute(nameof(Views.AtencionAlClientePage), typeof(Views.AtencionAlClientePage));
 
-		Routing.RegisterRoute(nameof(Views.LimieteUsuariosPage), typeof(Views.LimieteUsuariosPage));
+		Routing.RegisterRoute(nameof(Views.LimiteUsuariosPage), typeof(Views.LimiteUsuariosPage));
 
         //Email no validado
         Routing.RegisterRoute(nameof(Views.Cuenta.EmailNoValidoPage), typeof(Views.Cuenta.EmailNoValidoPage));

@@ -223,7 +223,7 @@ namespace TalsaVan.Mobile.App
             builder.Services.AddTransient<IdentidadNoValidaPage>();
             builder.Services.AddTransient<GeneracionClavePage>();
             builder.Services.AddTransient<AtencionAlClientePage>();
-            builder.Services.AddTransient<LimieteUsuariosPage>();
+            builder.Services.AddTransient<LimiteUsuariosPage>();
             builder.Services.AddTransient<EmailNoValidoPage>();
             builder.Services.AddTransient<EditarEmailNoValidoPage>();
             builder.Services.AddTransient<EditarEmailNoValidoTokenPage>();

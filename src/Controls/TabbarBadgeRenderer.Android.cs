@@ -28,7 +28,7 @@ namespace TalsaVan.Mobile.App.Controls
     /// </summary>
     internal class BadgeShellBottomNavViewAppearanceTracker : ShellBottomNavViewAppearanceTracker
     {
-        private Google.Android.Material.Badge.BadgeDrawable badgeDrawble = null;
+        private Google.Android.Material.Badge.BadgeDrawable badgeDrawable = null;
         private IDictionary<ShellTemplate, Google.Android.Material.Badge.BadgeDrawable> badgeCollection = null;
         private readonly IShellContext shellRenderer;
         private readonly ShellItem shellItem;
@@ -93,18 +93,18 @@ namespace TalsaVan.Mobile.App.Controls
             // sees the two keys added in SetAppearance.
             if (GetTabIndex(e.Template) == -1) return;
 
-            var badgeDrawble = badgeCollection[e.Template];
-            UpdateBadge(badgeDrawble, e.Template, e.Value);
+            var badgeDrawable = badgeCollection[e.Template];
+            UpdateBadge(badgeDrawable, e.Template, e.Value);
         }
 
         private void OnBadgeValueDecrease(object? sender, BadgeValueChangedEventArgs e)
         {
             if (GetTabIndex(e.Template) == -1) return;
 
-            var badgeDrawble = badgeCollection[e.Template];
+            var badgeDrawable = badgeCollection[e.Template];
             // Decrease works from the number shown now, e.g. 3 becomes 2; going from 1 to 0 hides
             // the badge instead of showing zero.
-            UpdateBadge(badgeDrawble, e.Template, (badgeDrawble.Number - 1));
+            UpdateBadge(badgeDrawable, e.Template, (badgeDrawable.Number - 1));
         }
 
         void UpdateBadge(Google.Android.Material.Badge.BadgeDrawable badge, ShellTemplate template, int value)
@@ -148,11 +148,11 @@ namespace TalsaVan.Mobile.App.Controls
             switch (template)
             {
                 case ShellTemplate.Localizador:
-                    badge.BackgroundColor = App.GetColor("ColorTabBagedCreditos").ToPlatform();
+                    badge.BackgroundColor = App.GetColor("ColorTabBadgeCreditos").ToPlatform();
                     badge.BadgeTextColor = Colors.White.ToPlatform();
                     break;
                 case ShellTemplate.Notificaciones:
-                    badge.BackgroundColor = App.GetColor("ColorTabBagedNotificacion").ToPlatform();
+                    badge.BackgroundColor = App.GetColor("ColorTabBadgeNotificacion").ToPlatform();
                     badge.BadgeTextColor = Colors.White.ToPlatform();
                     break;
             }

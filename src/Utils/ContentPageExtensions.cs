@@ -2,7 +2,7 @@ namespace TalsaVan.Mobile.App.Utils
 {
     public static class ContentPageExtensions
     {
-        public static T GetBindingContenxtViewModel<T>(this ContentPage page)
+        public static T GetBindingContextViewModel<T>(this ContentPage page)
         {
             return (T)page.BindingContext;
         }

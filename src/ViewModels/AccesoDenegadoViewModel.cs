@@ -15,7 +15,7 @@ public partial class AccesoDenegadoViewModel : BaseViewModel
 
     /// <summary>
     /// Vuelve al login. IrALogin records the current page as LastPage, so LoginPage keeps the typed
-    /// document when coming back from LimieteUsuariosPage or AtencionAlClientePage.
+    /// document when coming back from LimiteUsuariosPage or AtencionAlClientePage.
     /// </summary>
     [RelayCommand]
     internal virtual async Task Volver()

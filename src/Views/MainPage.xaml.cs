@@ -21,7 +21,7 @@ public partial class MainPage : ContentPage
     /// </summary>
     private async void Vm_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
-        var mainViewModel = this.GetBindingContenxtViewModel<MainViewModel>(); 
+        var mainViewModel = this.GetBindingContextViewModel<MainViewModel>(); 
 
         if (e.PropertyName == nameof(MainViewModel.TerminosAceptados))
         {

@@ -82,7 +82,7 @@ public class LoginTests : PruebaApp
     {
         IniciarTelefono(id: "dispositivo-compartido");
         IngresarDocumento("23456789");
-        En<LimieteUsuariosPage>();
+        En<LimiteUsuariosPage>();
 
         Tocar(Vm<AccesoDenegadoViewModel>().VolverCommand);
         En<LoginPage>();

@@ -271,7 +271,7 @@ public class PerfilTests : PruebaApp
 
         Tocar(vm.LlamarContactoCommand);
         Tocar(vm.VerTerminosYCondicionesCommand);
-        Tocar(vm.VerPoliticadPrivacidadCommand);
+        Tocar(vm.VerPoliticaPrivacidadCommand);
         Tocar(vm.VerPoliticasSeguridadCommand);
         Assert.Equal(["tel:+540000000000", "https://www.legales.example/es/legales/terminos-condiciones",
             "https://www.legales.example/es/legales/politica-privacidad", "https://www.legales.example/es/legales/seguridad-informacion"],

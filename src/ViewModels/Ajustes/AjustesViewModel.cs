@@ -98,7 +98,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Ajustes
         }
 
         [RelayCommand]
-        private async Task VerPoliticadPrivacidad()
+        private async Task VerPoliticaPrivacidad()
         {
             await Launcher.Default.OpenAsync(new Uri("https://www.legales.example/es/legales/politica-privacidad"));
         }

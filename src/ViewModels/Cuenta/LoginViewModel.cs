@@ -59,7 +59,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Cuenta
                 // page even when the account exists or is blocked.
                 if (!existeUsuario.DispositivoValido)
                 {
-                    await Navegacion.IrAPagina<LimieteUsuariosPage>();
+                    await Navegacion.IrAPagina<LimiteUsuariosPage>();
 
                     return;
                 }

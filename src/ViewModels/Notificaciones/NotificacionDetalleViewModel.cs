@@ -25,7 +25,7 @@ public partial class NotificacionDetalleViewModel : BaseViewModel
     private bool esActualizacion;
 
     [ObservableProperty]
-    private bool esSolocitud;
+    private bool esSolicitud;
     
     public NotificacionDetalleViewModel(NotificacionService notificacionService)
     {
@@ -33,7 +33,7 @@ public partial class NotificacionDetalleViewModel : BaseViewModel
         Title = "Notificaciones";
         ContenidoHtml = new HtmlWebViewSource();
         EsActualizacion = false;
-        EsSolocitud = false;
+        EsSolicitud = false;
     }
     
     [RelayCommand]
@@ -88,7 +88,7 @@ public partial class NotificacionDetalleViewModel : BaseViewModel
             } 
             else if(notificacion.Tipo == TipoNotificacion.Solicitud)
             {
-                EsSolocitud = true;
+                EsSolicitud = true;
 
             }
         }

@@ -24,7 +24,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil
         private OpcionMotivoBaja? opcionSeleccionada;
 
         [ObservableProperty]
-        string detelle;
+        string detalle;
 
         [ObservableProperty]
         bool detalleHabilitado;
@@ -68,7 +68,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil
                 // Disabling first blocks a second tap while the request is in flight; finally
                 // always re-enables it, including after the missing-detail alert.
                 this.BotonHabilitado = false;
-                if (opcionSeleccionada.Codigo == 1 && string.IsNullOrWhiteSpace(Detelle))
+                if (opcionSeleccionada.Codigo == 1 && string.IsNullOrWhiteSpace(Detalle))
                 {
                     await DisplayHelper.DisplayAlert("No se ingresó el motivo de baja");
                     return;
@@ -76,7 +76,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil
                 var pedido = new PedidoEliminarCuentaDto()
                 {
                     Motivo = opcionSeleccionada.Codigo,
-                    DetalleMotivo = Detelle
+                    DetalleMotivo = Detalle
                 };
                 await usuarioService.EliminarCuenta(pedido);
                 // Session data is cleared only after the service call returns without throwing.
@@ -116,7 +116,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil
             if (opcionSeleccionada != null)
             {
                 opcionSeleccionada.Seleccionada = false;
-                Detelle = string.Empty;
+                Detalle = string.Empty;
                 DetalleHabilitado = false;
                 BotonHabilitado = false;
 

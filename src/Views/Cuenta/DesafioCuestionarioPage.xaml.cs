@@ -19,7 +19,7 @@ public partial class DesafioCuestionarioPage : MasterContentPage
 
     protected override void OnAppearing()
     {
-        var vm = this.GetBindingContenxtViewModel<DesafioCuestionarioViewModel>();
+        var vm = this.GetBindingContextViewModel<DesafioCuestionarioViewModel>();
 
         if (!vm.CargarCuestionario)
         {
@@ -36,7 +36,7 @@ public partial class DesafioCuestionarioPage : MasterContentPage
     /// </summary>
     protected override async void OnDisappearing()
     {
-        var vm = this.GetBindingContenxtViewModel<DesafioCuestionarioViewModel>();
+        var vm = this.GetBindingContextViewModel<DesafioCuestionarioViewModel>();
 
         try
         {
@@ -67,7 +67,7 @@ public partial class DesafioCuestionarioPage : MasterContentPage
     /// </summary>
     private async void Vm_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
-        var vm = this.GetBindingContenxtViewModel<DesafioCuestionarioViewModel>();
+        var vm = this.GetBindingContextViewModel<DesafioCuestionarioViewModel>();
 
         if (e.PropertyName == nameof(vm.CargandoPregunta))
         {

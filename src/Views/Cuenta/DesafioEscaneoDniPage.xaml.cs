@@ -43,7 +43,7 @@ public partial class DesafioEscaneoDniPage : MasterContentPage
         {
             try
             {
-                await this.GetBindingContenxtViewModel<DesafioEscaneoDniViewModel>().ValidarDni(barcode.Value);
+                await this.GetBindingContextViewModel<DesafioEscaneoDniViewModel>().ValidarDni(barcode.Value);
             }
             catch (Exception)
             {

@@ -17,6 +17,6 @@ public partial class DesafioNroTramiteDniPage : MasterContentPage
     {
         // Refreshes the view model's visible state each time the page is shown, not only on first
         // construction.
-        this.GetBindingContenxtViewModel<DesafioNroTramiteDniViewModel>().ActualizarVista();
+        this.GetBindingContextViewModel<DesafioNroTramiteDniViewModel>().ActualizarVista();
     }
 }

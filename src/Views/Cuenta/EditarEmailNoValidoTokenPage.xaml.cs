@@ -39,7 +39,7 @@ public partial class EditarEmailNoValidoTokenPage : MasterContentPage
     {
         // The code length depends on EsRecuperoClave: five boxes when it is true, three otherwise,
         // because the fourth and fifth boxes are bound invisible.
-        if (this.GetBindingContenxtViewModel<EditarEmailNoValidoTokenViewModel>().EsRecuperoClave)
+        if (this.GetBindingContextViewModel<EditarEmailNoValidoTokenViewModel>().EsRecuperoClave)
         {
             if (!String.IsNullOrWhiteSpace(entryTercerDigito.Text))
             {

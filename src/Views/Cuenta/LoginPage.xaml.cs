@@ -29,7 +29,7 @@ public partial class LoginPage : MasterContentPage
 
         // Reached only on first appearance after arriving from any other page; returning from the
         // listed screens keeps the entered document.
-        this.GetBindingContenxtViewModel<LoginViewModel>().Documento = string.Empty;
+        this.GetBindingContextViewModel<LoginViewModel>().Documento = string.Empty;
     }
 
     protected override void OnDisappearing()
@@ -42,6 +42,6 @@ public partial class LoginPage : MasterContentPage
         return Navegacion.LastPage is LoginPage
             || Navegacion.LastPage is LoginClavePage
             || Navegacion.LastPage is AtencionAlClientePage
-            || Navegacion.LastPage is LimieteUsuariosPage;
+            || Navegacion.LastPage is LimiteUsuariosPage;
     }
 }

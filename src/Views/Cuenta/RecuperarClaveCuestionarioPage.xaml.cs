@@ -19,6 +19,6 @@ public partial class RecuperarClaveCuestionarioPage : MasterContentPage
         base.OnAppearing();
         // Iniciar runs on every appearance, including returns to this page, so the questionnaire
         // restarts each time it is shown.
-        this.GetBindingContenxtViewModel<RecuperarClaveCuestionarioViewModel>().Iniciar();
+        this.GetBindingContextViewModel<RecuperarClaveCuestionarioViewModel>().Iniciar();
     }
 }

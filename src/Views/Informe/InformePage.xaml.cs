@@ -15,7 +15,7 @@ public partial class InformePage : MasterContentPage
     {
         base.OnAppearing();
         // Runs on every appearance, so the report reloads whenever the page comes back into view.
-        this.GetBindingContenxtViewModel<InformeViewModel>().CargarInforme();
+        this.GetBindingContextViewModel<InformeViewModel>().CargarInforme();
     }
     
 }

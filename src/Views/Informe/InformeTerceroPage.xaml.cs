@@ -17,6 +17,6 @@ public partial class InformeTerceroPage : MasterContentPage
 
         // Reloads on every appearance; the call does not wait, so the page shows before the report
         // arrives.
-        this.GetBindingContenxtViewModel<InformeTerceroViewModel>().CargarInforme().GetAwaiter();
+        this.GetBindingContextViewModel<InformeTerceroViewModel>().CargarInforme().GetAwaiter();
     }
 }

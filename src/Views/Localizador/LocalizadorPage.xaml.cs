@@ -18,6 +18,6 @@ public partial class LocalizadorPage : MasterContentPage
 
 		// Refreshes the view model each time the page appears, so the credit count and state stay
 		// current after navigating back.
-		this.GetBindingContenxtViewModel<LocalizadorViewModel>().Actualizar();
+		this.GetBindingContextViewModel<LocalizadorViewModel>().Actualizar();
 	}
 }

@@ -19,7 +19,7 @@ namespace TalsaVan.Mobile.App.Views.Menu
             base.OnAppearing();
             // Runs on every appearance so credits and menu entries are refreshed each time the
             // menu is shown, not only on first construction.
-            this.GetBindingContenxtViewModel<MenuViewModel>().Actualizar();
+            this.GetBindingContextViewModel<MenuViewModel>().Actualizar();
         }
 
     }

@@ -16,12 +16,12 @@ public partial class NotificacionesPage : MasterContentPage
     {
         base.OnAppearing();
         // Runs on every appearance; the view model only fetches while its list is empty.
-        await this.GetBindingContenxtViewModel<NotificacionesViewModel>().TraerNotificaciones();
+        await this.GetBindingContextViewModel<NotificacionesViewModel>().TraerNotificaciones();
     }
 
     private async void Notificaciones_Scrolled(object sender, ItemsViewScrolledEventArgs e)
     {
-        var vm = this.GetBindingContenxtViewModel<NotificacionesViewModel>();
+        var vm = this.GetBindingContextViewModel<NotificacionesViewModel>();
         // Scrolling raises many events; while a page is loading the list has not grown yet, so
         // the same last index would request the same page again.
         if (vm.IsBusy)

@@ -13,10 +13,10 @@ public partial class EliminarCuentaPage : MasterContentPage
 
     private void detalleMotivo_TextChanged(object sender, TextChangedEventArgs e)
     {
-        var viewModel = this.GetBindingContenxtViewModel<EliminarCuentaViewModel>()!;
+        var viewModel = this.GetBindingContextViewModel<EliminarCuentaViewModel>()!;
 
         // Rebuilds the counter text on every edit; the Editor's MaxLength keeps the count at most
         // 200, e.g. 37 characters shows "37/200".
-        lblCaracteres.Text = $"{viewModel.Detelle.Length}/200";
+        lblCaracteres.Text = $"{viewModel.Detalle.Length}/200";
     }
 }

@@ -17,7 +17,7 @@ namespace TalsaVan.Mobile.App.Views.Perfil
             base.OnAppearing();
             // Reloads on every appearance, so values edited on other pages show when the user
             // returns here.
-            this.GetBindingContenxtViewModel<MiCuentaViewModel>().CargarMiCuenta().GetAwaiter();
+            this.GetBindingContextViewModel<MiCuentaViewModel>().CargarMiCuenta().GetAwaiter();
         }
     }
 }

@@ -20,7 +20,7 @@ public partial class PerfilPage : MasterContentPage
         base.OnAppearing();
         // Iniciar runs on every appearance, not only the first, so returning to this page reloads
         // the profile.
-        await this.GetBindingContenxtViewModel<PerfilViewModel>().Iniciar();
+        await this.GetBindingContextViewModel<PerfilViewModel>().Iniciar();
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ public partial class ReclamosPage : MasterContentPage
         base.OnAppearing();
         // Iniciar runs on every appearance, including returning to this page, not only on first
         // construction.
-        this.GetBindingContenxtViewModel<ReclamosViewModel>().Iniciar();
+        this.GetBindingContextViewModel<ReclamosViewModel>().Iniciar();
     }
 
 }

@@ -13,7 +13,7 @@ public partial class TipoReclamoPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        var vm = this.GetBindingContenxtViewModel<TipoReclamoViewModel>();
+        var vm = this.GetBindingContextViewModel<TipoReclamoViewModel>();
         // Iniciar runs on every appearance, including returning from another page, not only once
         // at construction.
         vm.Iniciar();
@@ -22,7 +22,7 @@ public partial class TipoReclamoPage
 
     void solicitud_TextChanged(object sender, TextChangedEventArgs e)
     {
-        var vm = this.GetBindingContenxtViewModel<TipoReclamoViewModel>();
+        var vm = this.GetBindingContextViewModel<TipoReclamoViewModel>();
 
         // The counter reads the view model's Solicitud rather than e.NewTextValue, relying on the
         // two-way binding having already updated it; the Editor's MaxLength caps it at 200.

@@ -2,12 +2,12 @@ using TalsaVan.Mobile.App.ViewModels;
 
 namespace TalsaVan.Mobile.App.Views;
 
-public partial class LimieteUsuariosPage : ContentPage
+public partial class LimiteUsuariosPage : ContentPage
 {
 	/// <summary>
 	/// Reuses AccesoDenegadoViewModel; the XAML's x:DataType must name the same type.
 	/// </summary>
-	public LimieteUsuariosPage(AccesoDenegadoViewModel vm)
+	public LimiteUsuariosPage(AccesoDenegadoViewModel vm)
 	{
 		InitializeComponent();
 		// Set after InitializeComponent so Title and VolverCommand bindings resolve.
