@@ -100,8 +100,8 @@ namespace TalsaVan.Mobile.App.Utils
 
             for (int i = 0; i < palabras.Length; i++)
             {
-                var palabraEnMinuscula = palabras[i];
-                var palabra = DocumentosHelper.Limpiar(palabraEnMinuscula);
+                var palabraOriginal = palabras[i];
+                var palabra = DocumentosHelper.Limpiar(palabraOriginal);
                 if (DocumentosHelper.EsCuit(palabra) || DocumentosHelper.EsDni(palabra))
                 {
                     if (documentoEncontrado)
@@ -114,7 +114,7 @@ namespace TalsaVan.Mobile.App.Utils
                 }
                 else
                 {
-                    razonSocial = $"{razonSocial} {palabraEnMinuscula}";
+                    razonSocial = $"{razonSocial} {palabraOriginal}";
                 }
 
                 razonSocial = razonSocial.Trim();

@@ -139,12 +139,12 @@ namespace TalsaVan.Mobile.App.Services.Pelvelix
         /// </summary>
         string SerializarData(object obj)
         {
-            IList<string> responses = new List<string>();
+            IList<string> pares = new List<string>();
             foreach (var prop in obj.GetType().GetProperties())
             {
-                responses.Add($"{prop.Name}={prop.GetValue(obj)}");
+                pares.Add($"{prop.Name}={prop.GetValue(obj)}");
             }
-            return string.Join("&", responses);
+            return string.Join("&", pares);
         }
 
         /// <summary>
@@ -172,12 +172,12 @@ namespace TalsaVan.Mobile.App.Services.Pelvelix
         /// </summary>
         private string ArmarEncabezadoRequested()
         {
-            string encriptadoFinal = dispositivoService.Uuid;
+            string encabezado = dispositivoService.Uuid;
             if (App.Sesion.SesionIniciada())
             {
-                encriptadoFinal = $"{App.Sesion.Documento}|{encriptadoFinal}";
+                encabezado = $"{App.Sesion.Documento}|{encabezado}";
             }
-            return Criptografia.Encriptar(Normalizaciones.EncriptarTexto(encriptadoFinal));
+            return Criptografia.Encriptar(Normalizaciones.EncriptarTexto(encabezado));
         }
     }
 }

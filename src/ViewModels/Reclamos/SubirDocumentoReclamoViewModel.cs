@@ -268,9 +268,9 @@ public partial class SubirDocumentoReclamoViewModel : BaseViewModel
 
                 // Here the first button is "Finalizar", so true means stop and false means add
                 // another page, the reverse of the unsupported-format prompt above.
-                var agregarOtraPagina = await DisplayHelper.DisplayAlert("Nuevo documento", "La página ha sido agregada.", "Finalizar", "Agregar nueva página");
+                var finalizar = await DisplayHelper.DisplayAlert("Nuevo documento", "La página ha sido agregada.", "Finalizar", "Agregar nueva página");
 
-                if (!agregarOtraPagina)
+                if (!finalizar)
                 {
                     continue;
                 }

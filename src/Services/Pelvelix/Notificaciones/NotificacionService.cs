@@ -33,10 +33,10 @@ namespace TalsaVan.Mobile.App.Services.Pelvelix.Notificaciones
         /// ConfigureAwait(false) lets the rest of this method run off the calling context. Nothing
         /// after the await touches the UI.
         /// </summary>
-        public async Task MarcarNotificacionesLeida(PedidoNotificacionesLeidaDto id)
+        public async Task MarcarNotificacionesLeida(PedidoNotificacionesLeidaDto pedido)
         {
             var url = $"{Constantes.UrlServicioTalsaVan}/notificaciones/notificacionLeida";
-            var response = await PostAsync(url, id).ConfigureAwait(false);
+            var response = await PostAsync(url, pedido).ConfigureAwait(false);
             if (!response.IsSuccessStatusCode)
             {
                 throw new Exception("Ocurrió un problema al actualizar la notificacion.");
