@@ -77,9 +77,6 @@ public partial class AppShell : Shell
         {
             await section.Navigation.PopToRootAsync();
         }
-        // This adds nothing to the work above. By this point every tab has already been popped to
-        // its root.
-        await Task.FromResult(true);
     }
 
     private void ValidarSesion()
@@ -87,7 +84,7 @@ public partial class AppShell : Shell
         // A signed-in user starts on the profile tab, and everyone else starts on the main page.
         // This runs in the constructor after InitializeComponent, so the named shell items already
         // exist and App.Sesion must be ready before the shell is built.
-        CurrentItem = App.Sesion.SesionIniciada() == true ? userProfile : mainContent;
+        CurrentItem = App.Sesion.SesionIniciada() ? userProfile : mainContent;
 	}
 
 	private void RegistrarRutas()

@@ -94,8 +94,6 @@ public static class Navegacion
         {
             await tabActual.Navigation.PopToRootAsync();
         }
-
-        await Task.FromResult(true);
     }
 
     /// <summary>
@@ -114,7 +112,6 @@ public static class Navegacion
     {
         if (!(Application.Current.MainPage is AppShell appShell))
         {
-            await Task.FromResult(true);
             return;
         }
 
@@ -243,7 +240,7 @@ public static class Navegacion
     public static Task IrAPagina<T>() where T : Page
     {
         LastPage = currentPage;
-        return Shell.Current.GoToAsync($"{typeof(T).Name}", true);
+        return Shell.Current.GoToAsync(typeof(T).Name, true);
     }
 
     /// <summary>
@@ -255,7 +252,7 @@ public static class Navegacion
     public static Task IrAPagina<T>(IDictionary<string, object> parametros) where T : Page
     {
         LastPage = currentPage;
-        return Shell.Current.GoToAsync($"{typeof(T).Name}", true, parametros);
+        return Shell.Current.GoToAsync(typeof(T).Name, true, parametros);
     }
 
     /// <summary>

@@ -121,7 +121,7 @@ public class Sesion
 
     public int CantidadDeNotificaciones
     {
-        get { return PreferenciasHelper.Existe("Sesion.CantidadDeNotificaciones") ? (int)PreferenciasHelper.Traer<int>("Sesion.CantidadDeNotificaciones") : 0; }
+        get { return PreferenciasHelper.Existe("Sesion.CantidadDeNotificaciones") ? PreferenciasHelper.Traer<int>("Sesion.CantidadDeNotificaciones") : 0; }
         set { PreferenciasHelper.Guardar("Sesion.CantidadDeNotificaciones", value); }
     }
     #endregion

@@ -3,7 +3,7 @@ namespace TalsaVan.Mobile.App.Models.Documentacion;
 /**
  * Objeto que modela información correspondiente a un formato de documentacion disponible
  */
-public class FormatoDocumentacion()
+public class FormatoDocumentacion
 {
     /// <summary>
     /// Describes one accepted document format and whether it may span several pages.

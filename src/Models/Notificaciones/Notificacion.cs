@@ -47,7 +47,7 @@ public partial class Notificacion : ObservableObject
             // TextoReducido is null.
             if (TextoReducido.Length > 87)
                 return $"{TextoReducido.Substring(0, 84)}...";
-            return TextoReducido.ToString();
+            return TextoReducido;
         }
     }
     public string FechaFormateada

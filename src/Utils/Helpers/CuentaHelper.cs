@@ -33,8 +33,7 @@ public static class CuentaHelper
             Numero = alta.CelularNumero,
         };
 
-        var respuesta = await desafioService.AltaCelular(datos);
-        return respuesta;
+        return await desafioService.AltaCelular(datos);
     }
 
     /// <summary>

@@ -283,7 +283,7 @@ public static class DocumentosHelper
                 case 5:
                 case 6:
                     // "12345" gives "12.345" and "1234567" gives "1.234.567".
-                    return string.Format("{0}.{1}", doc.Substring(0, longitud - 3), doc.Substring(longitud - 3)); ;
+                    return string.Format("{0}.{1}", doc.Substring(0, longitud - 3), doc.Substring(longitud - 3));
 
                 case 7:
                 case 8:
@@ -359,11 +359,11 @@ public static class DocumentosHelper
                 break;
 
             case PrefijoCuit.Masculino:
-                prefijo = primeraPasada ? "20" : "23"; ;
+                prefijo = primeraPasada ? "20" : "23";
                 break;
 
             case PrefijoCuit.Femenino:
-                prefijo = primeraPasada ? "27" : "23"; ;
+                prefijo = primeraPasada ? "27" : "23";
                 break;
 
             default:

@@ -133,8 +133,7 @@ public partial class NotificacionesViewModel : BaseViewModel
     [RelayCommand]
     private async Task VerDetalle(Notificacion notificacion)
     {
-        var parametros = Navegacion.ArmarParametros(notificacion);
-        await Navegacion.IrAPagina<NotificacionDetallePage>(parametros);
+        await Navegacion.IrAPagina<NotificacionDetallePage>(Navegacion.ArmarParametros(notificacion));
     }
     
     private void CargarNotificaciones(RespuestaNotificacionesDto respuesta)
@@ -148,7 +147,7 @@ public partial class NotificacionesViewModel : BaseViewModel
 
         // The unread count is recomputed from the whole loaded list, so unread items on pages not
         // yet fetched are not counted.
-        App.Sesion.CantidadDeNotificaciones = Notificaciones.Count(n => n.Leida == false);
+        App.Sesion.CantidadDeNotificaciones = Notificaciones.Count(n => !n.Leida);
         BadgeManager.ChangeValue(ShellTemplate.Notificaciones, App.Sesion.CantidadDeNotificaciones);
     }
 

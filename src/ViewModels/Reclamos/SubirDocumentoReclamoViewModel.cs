@@ -365,8 +365,6 @@ public partial class SubirDocumentoReclamoViewModel : BaseViewModel
 
     private string ObtenerExtensionArchivo(FileResult archivo)
     {
-        var formato = archivo.FileName.Split('.').Last();
-
-        return formato;
+        return archivo.FileName.Split('.').Last();
     }
 }

@@ -46,9 +46,7 @@ namespace TalsaVan.Mobile.App.ViewModels.Perfil.MiCuenta
 
                 // Both fields are validated every time, so each one shows its own error message
                 // even when the other also fails.
-                bool esValido = EsFormularioValido();
-
-                if (!esValido)
+                if (!EsFormularioValido())
                     return;
 
                 // Area 2 to 4 digits and number 6 to 8 digits can still combine to anything from 8
